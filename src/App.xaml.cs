@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace DrameMex {
+	public partial class App : Application {
+	}
+}
