@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interop;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace DrameMex {
 	/// <summary>
@@ -87,6 +90,10 @@ namespace DrameMex {
 						lockedItem.Visibility = Visibility.Visible;
 						lockedItemDesc.Text = item.Description;
 						lockedItemName.Text = item.DisplayName;
+						lockedItemIcon.Source = null;
+						if (File.Exists(item.IconPath))
+							using (var icon = System.Drawing.Icon.ExtractAssociatedIcon(item.IconPath))
+								lockedItemIcon.Source = Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 						locked = item;
 						lock_text = inputBox.Text;
 						mode = true;
@@ -102,6 +109,7 @@ namespace DrameMex {
 									Close();
 									break;
 								case "APP_!UPDATE":
+									SuggestionManager.Update();
 									break;
 							}
 						}

@@ -41,10 +41,7 @@ namespace DrameMex {
 			// Each ';'-separated pattern is searched separately, since GetFiles takes one pattern
 			// at a time.
 			var filter = Settings.Extensions == null ? "*.exe;*.lnk" : Settings.Extensions;
-			foreach (var x in Suggestions) {
-				if (x.IsSystem == false)
-					Suggestions.Remove(x);
-			}
+			Suggestions.RemoveAll(x => x.IsSystem == false);
 			foreach (var folder in WatchFolders) {
 				if (Directory.Exists(folder)) {
 					string[] files = filter.Split(';').SelectMany(x => Directory.GetFiles(folder, x)).ToArray();
@@ -61,9 +58,8 @@ namespace DrameMex {
 
 		private static SuggestionItem GetInfo(string filename) {
 			var ret = new SuggestionItem();
-			// The extension match is case-sensitive; ".LNK" files are treated as plain
-			// executables.
-			switch (Path.GetExtension(filename)) {
+			// Windows' file names are case-insensitive, so ".LNK" is a shortcut too.
+			switch (Path.GetExtension(filename).ToLower()) {
 				case ".lnk":
 					var info = SystemInterop.Shortcut.GetInfo(filename);
 					ret.Description = info.Description;
