@@ -102,7 +102,13 @@ namespace DrameMex {
 							// lock_text is a prefix of the current text here, because TextChanged
 							// unlocks as soon as it is not. Typing "note" then " a.txt" passes "
 							// a.txt", leading space included.
-							System.Diagnostics.Process.Start(locked.FilePath, inputBox.Text.Remove(0, lock_text.Length));
+							// A target moved or deleted since the scan is reported, and the lock is
+							// released as after a start.
+							try {
+								System.Diagnostics.Process.Start(locked.FilePath, inputBox.Text.Remove(0, lock_text.Length));
+							} catch (System.ComponentModel.Win32Exception x) {
+								MessageBox.Show("Could not start " + locked.FilePath + ":\n" + x.Message, "Error!", MessageBoxButton.OK, MessageBoxImage.Error);
+							}
 						} else {
 							switch (locked.FilePath) {
 								case "APP_!EXIT_!QUIT_!LEAVE_!CLOSE":
