@@ -28,7 +28,7 @@ namespace DrameMex {
 		/// False while choosing a suggestion; true once Enter has locked one and further typing
 		/// becomes arguments.
 		/// </summary>
-		bool mode = false;
+		bool isLocked = false;
 		SuggestionItem locked = null;
 		/// <summary>
 		/// Input text at the moment of locking; everything typed after it is passed as the argument
@@ -84,7 +84,7 @@ namespace DrameMex {
 		private void inputBox_KeyUp(object sender, KeyEventArgs e) {
 			switch (e.Key) {
 				case Key.Return:
-					if (mode == false) {
+					if (isLocked == false) {
 						SuggestionItem item = (SuggestionItem)suggestionBox.SelectedItem;
 						if (item == null) return;
 						lockedItem.Visibility = Visibility.Visible;
@@ -96,7 +96,7 @@ namespace DrameMex {
 								lockedItemIcon.Source = Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 						locked = item;
 						lock_text = inputBox.Text;
-						mode = true;
+						isLocked = true;
 					} else {
 						if (locked.IsSystem == false) {
 							// lock_text is a prefix of the current text here, because TextChanged
@@ -120,7 +120,7 @@ namespace DrameMex {
 							}
 						}
 						lockedItem.Visibility = Visibility.Collapsed;
-						mode = false;
+						isLocked = false;
 					}
 					break;
 				case Key.Down:
@@ -156,9 +156,9 @@ namespace DrameMex {
 			// Always preselects the first result so Enter picks it without arrow keys.
 			suggestionBox.SelectedIndex = 0;
 			// Editing back into the locked prefix drops the lock and returns to choosing.
-			if ((mode == true) && (inputBox.Text.StartsWith(lock_text) == false)) {
+			if ((isLocked == true) && (inputBox.Text.StartsWith(lock_text) == false)) {
 				lockedItem.Visibility = Visibility.Collapsed;
-				mode = false;
+				isLocked = false;
 			}
 		}
 	}
