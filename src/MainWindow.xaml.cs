@@ -47,7 +47,7 @@ namespace DrameMex {
 			if (!SystemInterop.BlurBehind.BlurSheet(this))
 				Background = Brushes.White;
 
-			SystemInterop.GlobalHotkey.KeyPressed += new EventHandler<SystemInterop.KeyPressedEventArgs>(GlobalHotkey_KeyPressed);
+			SystemInterop.GlobalHotkey.KeyPressed += GlobalHotkey_KeyPressed;
 			try {
 				SystemInterop.GlobalHotkey.Register(Settings.LauncherKey, Settings.LauncherKeyMod);
 			} catch (Exception x) {
